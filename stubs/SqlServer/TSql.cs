@@ -250,6 +250,7 @@ namespace KJASqlServer
                     }
                     return strDB + "." + m.Groups[3].Value;
                 });
+                parts[i] = Regex.Replace(parts[i], @"\bN$", "");   //N'...'
                 parts[i] = Regex.Replace(parts[i], @"\bGetDate\(\)", "strftime('%Y-%m-%d %H:%M:%S','now','localtime')", RegexOptions.IgnoreCase);
             }
             strSql = string.Join("'", parts);

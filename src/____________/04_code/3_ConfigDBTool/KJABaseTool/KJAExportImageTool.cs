@@ -161,7 +161,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 						format = System.Drawing.Imaging.ImageFormat.Png;
 						break;
 				}
-				if(strFileName.IndexOf(":")<0)
+				if(!System.IO.Path.IsPathRooted(strFileName))
 				{
 					return;
 				}
