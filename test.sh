@@ -12,7 +12,7 @@ kja_start_xvfb
 # The runner runs beside the tests in the main AppDomain (Mono's test AppDomain has no "/" at the end of
 # BaseDirectory, where the tools look for KJADataMode.mdb), with the tests' settings as its .config.
 out=tests/bin/Release/net48
-cp ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/{xunit.console.exe,xunit.runner.*.dll} "$out"/
+cp "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/{xunit.console.exe,xunit.runner.*.dll} "$out"/
 cp "$out"/KJABaseTool.Tests.dll.config "$out"/xunit.console.exe.config
 mono "$out"/xunit.console.exe "$out"/KJABaseTool.Tests.dll -noappdomain -parallel none -noshadow -xml "$data/results.xml" "$@"
 rc=$?
