@@ -302,7 +302,6 @@ namespace KJASqlServer
                         {
                             pResult.m_Columns.Add(reader.GetName(i));
                         }
-                        List<object[]> pRaw = new List<object[]>();
                         while (reader.Read())
                         {
                             object[] values = new object[reader.FieldCount];
@@ -314,7 +313,7 @@ namespace KJASqlServer
                                     pResult.m_Types[i] = FunTdsType(reader.GetDataTypeName(i), values[i]);
                                 }
                             }
-                            pRaw.Add(values);
+                            pResult.m_Rows.Add(values);
                         }
                         for (int i = 0; i < pResult.m_Types.Length; i++)
                         {
@@ -323,13 +322,12 @@ namespace KJASqlServer
                                 pResult.m_Types[i] = FunTdsType(reader.GetDataTypeName(i), null);
                             }
                         }
-                        foreach (object[] values in pRaw)
+                        foreach (object[] values in pResult.m_Rows)
                         {
                             for (int i = 0; i < values.Length; i++)
                             {
                                 values[i] = FunConvert(values[i], pResult.m_Types[i]);
                             }
-                            pResult.m_Rows.Add(values);
                         }
                         pResult.m_Count = pResult.m_Rows.Count;
                     }
