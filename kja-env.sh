@@ -15,6 +15,7 @@ kja_install() {
   command -v cupsd >/dev/null || need+=(cups)
   [ -f /usr/lib/cups/backend/cups-pdf ] || need+=(printer-driver-cups-pdf)
   [ -d /usr/share/fonts/truetype/wqy ] || need+=(fonts-wqy-microhei)
+  command -v pdftoppm >/dev/null || need+=(poppler-utils)
   [ -e /usr/lib/$(uname -m)-linux-gnu/libsqlite3.so.0 ] || need+=(libsqlite3-0)
   if [ ${#need[@]} -gt 0 ]; then
     echo "installing: ${need[*]}"

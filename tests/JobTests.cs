@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Diagnostics;
 using System.Data.SqlClient;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -195,15 +197,27 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
         public void Print_sends_the_plot_to_the_default_printer()
         {
             FrmKJAMain pHost = FunHost();
-            FrmAcessDataDisp pChild = FunOpenPlot(pHost, Data.FunMakeMdb("D1", "打印点", Data.m_Start, 50, 60));
-            int before = Directory.Exists(m_strPdfPath) ? Directory.GetFiles(m_strPdfPath, "*.pdf").Length : 0;
+            FunOpenPlot(pHost, Data.FunMakeMdb("D1", "打印点", Data.m_Start, 50, 60));
+            string[] before = Directory.Exists(m_strPdfPath) ? Directory.GetFiles(m_strPdfPath, "*.pdf") : new string[0];
             Ui.Run(() => FunMenu(pHost, "MnuPrint"), Ui.Button("OK"));
-            for (int i = 0; i < 300 && (!Directory.Exists(m_strPdfPath) || Directory.GetFiles(m_strPdfPath, "*.pdf").Length == before); i++)
+            Ui.Do(pHost.Close);
+            //cups-pdf写完PDF后才能转成图片
+            string strPng = Data.FunTempPath("");
+            Bitmap pPage = null;
+            for (int i = 0; i < 300 && pPage == null; i++)
             {
                 Thread.Sleep(200);
+                string strPdf = Directory.Exists(m_strPdfPath) ? Directory.GetFiles(m_strPdfPath, "*.pdf").Except(before).FirstOrDefault() : null;
+                if (strPdf != null)
+                {
+                    Process p = Process.Start(new ProcessStartInfo("pdftoppm", "-png -r 60 -singlefile \"" + strPdf + "\" " + strPng) { UseShellExecute = false, RedirectStandardError = true });
+                    p.WaitForExit();
+                    pPage = p.ExitCode == 0 ? new Bitmap(strPng + ".png") : null;
+                }
             }
-            Assert.True(Directory.Exists(m_strPdfPath) && Directory.GetFiles(m_strPdfPath, "*.pdf").Length > before, "no PDF in " + m_strPdfPath);
-            Ui.Do(pHost.Close);
+            Assert.True(pPage != null, "no PDF in " + m_strPdfPath);
+            Assert.True(pPage.Width > pPage.Height, "portrait page");
+            Assert.True(Data.FunBluePixels(pPage) > 100, "no curve on the page");
         }
 
         [Fact]
@@ -211,24 +225,20 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
         {
             FrmKJAMain pHost = FunHost();
             FunOpenPlot(pHost, Data.FunMakeMdb("W1", "预览点", Data.m_Start, 50, 60));
-            int pages = 0;
+            PreviewPageInfo[] pages = null;
             bool isLandscape = false;
             Ui.Run(() => FunMenu(pHost, "MnuPrintView"), Ui.Form<PrintPreviewDialog>(f =>
             {
-                f.Document.PrintPage += (s, e) =>
-                {
-                    pages++;
-                    isLandscape = e.PageSettings.Landscape;
-                };
-                f.PrintPreviewControl.InvalidatePreview();
-                for (int i = 0; i < 50 && pages == 0; i++)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(20);
-                }
+                //对话框的文档生成的页面
+                PreviewPrintController pController = new PreviewPrintController();
+                f.Document.PrintController = pController;
+                f.Document.Print();
+                pages = pController.GetPreviewPageInfo();
+                isLandscape = f.Document.DefaultPageSettings.Landscape;
                 f.Close();
             }));
-            Assert.Equal(1, pages);
+            Assert.Equal(1, pages.Length);
+            Assert.True(Data.FunBluePixels(pages[0].Image) > 100, "no curve on the page");
             Assert.True(isLandscape);
             Ui.Do(pHost.Close);
         }
@@ -316,8 +326,13 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
                 cancel.Focus();
                 txt.Text = strName;
                 cancel.Focus();
+                //还没有备份的文件名不提示
+                txt.Focus();
+                txt.Text = "b" + Guid.NewGuid().ToString("N") + ".bak";
+                cancel.Focus();
                 cancel.PerformClick();
             }), Ui.Message(), Ui.Message());
+            Assert.Equal(2, messages.Count);
             Assert.Equal("请输入备份文件名", messages[0]);
             Assert.StartsWith("该备份已经存在", messages[1]);
         }
@@ -348,18 +363,24 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
         [Fact]
         public void Restore_does_nothing_without_a_selection_or_a_yes()
         {
-            Data.Sql("INSERT INTO KJABak.dbo.BakInfo (FileName, FilePath, BakTime) VALUES ('none.bak', '/nonexistent/', GetDate())");
+            DateTime start = Data.m_Start.AddDays(7);
+            Data.FunMakeSensor("R2", "不恢复点", start, 1, 2);
+            string strTable = KJAZipClassName.GetFullTableName(EnumTableName.KJA_SENSORVALUE, Data.m_strMine, Data.m_strGroup, "R2");
+            string strName = "n" + Guid.NewGuid().ToString("N") + ".bak";
+            FunBackup(strName);
+            Data.Sql("INSERT INTO " + strTable + " (SensorCode, DataValue, RecTime) VALUES ('R2', 3, '2026-11-09 08:02:00')");
             Func<bool, List<string>> restore = select => Ui.Run(() => new KJARestoreTool(Data.m_strMine, Data.m_strGroup).FunRestoreDB(),
                 Ui.Form<FrmReStoreDB>(f =>
                 {
                     ListView lvw = Ui.Find<ListView>(f, "LvwBakInfo");
-                    lvw.Items.Cast<ListViewItem>().First(p => p.Text == "none.bak").Selected = select;
+                    lvw.Items.Cast<ListViewItem>().First(p => p.Text == strName).Selected = select;
                     Ui.Find<Button>(f, "BtnOK").PerformClick();
                 }), Ui.Message(select ? DialogResult.No : DialogResult.Yes), Ui.Message());
             Assert.Equal("恢复数据库失败,请与管理员联系", restore(false)[1]);
             Assert.Equal("恢复数据库失败,请与管理员联系", restore(true)[1]);
-            Assert.Equal(1, Data.Sql("SELECT COUNT(*) FROM KJABak.dbo.BakInfo WHERE FileName='none.bak'"));
-            Assert.True((int)Data.Sql("SELECT COUNT(*) FROM KJA.dbo.sensortype") >= 0);
+            SqlConnection.ClearAllPools();
+            //备份之后插入的读数还在
+            Assert.Equal(3, Data.Sql("SELECT COUNT(*) FROM " + strTable));
         }
     }
 }

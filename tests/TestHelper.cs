@@ -286,14 +286,36 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
             {
                 for (int dy = -2; dy <= 2; dy++)
                 {
-                    Color c = pImage.GetPixel(x + dx, y + dy);
-                    if (c.B > 180 && c.R < 90 && c.G < 90)
+                    if (FunIsBlue(pImage.GetPixel(x + dx, y + dy)))
                     {
                         return true;
                     }
                 }
             }
             return false;
+        }
+
+        /// <summary>The curve's blue.</summary>
+        public static bool FunIsBlue(Color c)
+        {
+            return c.B > 180 && c.R < 90 && c.G < 90;
+        }
+
+        /// <summary>How many pixels of a page are the curve's blue.</summary>
+        public static int FunBluePixels(Image pPage)
+        {
+            using (Bitmap pImage = new Bitmap(pPage))
+            {
+                int count = 0;
+                for (int y = 0; y < pImage.Height; y++)
+                {
+                    for (int x = 0; x < pImage.Width; x++)
+                    {
+                        count += FunIsBlue(pImage.GetPixel(x, y)) ? 1 : 0;
+                    }
+                }
+                return count;
+            }
         }
     }
 }
