@@ -54,6 +54,30 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
             Assert.Equal(3L, Data.Mdb(strFile, "SELECT COUNT(*) FROM SensorValue"));
             Assert.Equal(39.0, Data.Mdb(strFile, "SELECT SUM(DataValue) FROM SensorValue WHERE SensorCode='X1'"));
             Assert.Equal(start.AddMinutes(1).ToString("yyyy-MM-dd HH:mm:ss"), Data.Mdb(strFile, "SELECT MIN(RecTime) FROM SensorValue"));
+
+            //模板文件不在时新建失败:提示后不导出
+            string strTemplate = AppDomain.CurrentDomain.BaseDirectory + "KJADataMode.mdb";
+            string strNoTemplate = Data.FunTempPath(".mdb");
+            bool isExported = true;
+            File.Move(strTemplate, strTemplate + ".away");
+            try
+            {
+                messages = Ui.Run(() => isExported = new KJAExportDataToAcessTool(Data.m_strMine, Data.m_strGroup).FunExportData(),
+                    Ui.Form<FrmExportDataSetting>(f =>
+                    {
+                        Ui.Find<TreeView>(f, "TvwSensorList").Nodes["X1"].Checked = true;
+                        Ui.Find<Button>(f, "BtnNew").PerformClick();
+                        FunOK(f);
+                    }),
+                    Ui.File(strNoTemplate), Ui.Message());
+            }
+            finally
+            {
+                File.Move(strTemplate + ".away", strTemplate);
+            }
+            Assert.Equal(new[] { "创建Acess文件出错" }, messages);
+            Assert.False(isExported);
+            Assert.False(File.Exists(strNoTemplate));
         }
 
         [Fact]
@@ -246,11 +270,13 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
         [Fact]
         public void SaveImage_writes_the_plot_with_its_titles_in_the_chosen_format()
         {
-            DateTime start = Data.m_Start.AddDays(5);
+            DateTime start = Data.m_Start.AddDays(5).AddHours(6);
             string strAddress = "保存图像的测点";
             Data.FunMakeSensor("V1", strAddress, start);
             FrmKJAMain pHost = FunHost();
-            Size size = FunPicture(FunOpenPlot(pHost, Data.FunMakeMdb("V1", strAddress, start, 40, 45))).Size;
+            FrmAcessDataDisp pChild = FunOpenPlot(pHost, Data.FunMakeMdb("V1", strAddress, start, 40, 45));
+            Bitmap pPlot = FunPicture(pChild);
+            Size size = pPlot.Size;
             string strFile = Data.FunTempPath(".png");
             List<string> messages = Ui.Run(() => FunMenu(pHost, "MnuSaveImage"), Ui.File(strFile, 4), Ui.Message());
             Assert.Equal(new[] { "图片已经保存成功" }, messages);
@@ -277,6 +303,24 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
                     float withoutAddress = g.MeasureString(" 实测数据模拟曲线图", pFont).Width;
                     float address = g.MeasureString(strAddress, pFont).Width;
                     Assert.InRange(right - left, withoutAddress + address / 2, withoutAddress + address + 10);
+                }
+                //第二行标题:下午的开始和结束时间按24小时制
+                IKJADrawingTemplate pTemplate = pChild.ProFrmToolControl.ProThisFormTemplateInfo;
+                Assert.Equal(14, pTemplate.ProGetDispMinTime.Hour);
+                string strTimes = "开始时间:" + pTemplate.ProGetDispMinTime.ToString("yyyy年MM月dd日 HH:mm:ss")
+                    + " 结束时间:" + pTemplate.ProGetDispMaxTime.ToString("yyyy年MM月dd日 HH:mm:ss");
+                using (Graphics g = Graphics.FromImage(pPlot))
+                {
+                    Font pFont = new Font("宋体", 10);
+                    SizeF pSize = g.MeasureString(strTimes, pFont);
+                    g.DrawString(strTimes, pFont, Brushes.Black, new PointF((pPlot.Width - pSize.Width) / 2, 10 + pSize.Height));
+                    for (int y = 10 + (int)pSize.Height; y < 10 + 2 * (int)pSize.Height; y++)
+                    {
+                        for (int x = 0; x < pImage.Width; x++)
+                        {
+                            Assert.True(pPlot.GetPixel(x, y).ToArgb() == pImage.GetPixel(x, y).ToArgb(), "second title line differs at " + x + "," + y);
+                        }
+                    }
                 }
             }
             Ui.Do(pHost.Close);
@@ -369,15 +413,23 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
             string strName = "n" + Guid.NewGuid().ToString("N") + ".bak";
             FunBackup(strName);
             Data.Sql("INSERT INTO " + strTable + " (SensorCode, DataValue, RecTime) VALUES ('R2', 3, '2026-11-09 08:02:00')");
-            Func<bool, List<string>> restore = select => Ui.Run(() => new KJARestoreTool(Data.m_strMine, Data.m_strGroup).FunRestoreDB(),
-                Ui.Form<FrmReStoreDB>(f =>
+            Func<string, bool, Func<Form, bool>[], List<string>> restore = (strBak, select, answers) => Ui.Run(
+                () => new KJARestoreTool(Data.m_strMine, Data.m_strGroup).FunRestoreDB(),
+                new[] { Ui.Form<FrmReStoreDB>(f =>
                 {
                     ListView lvw = Ui.Find<ListView>(f, "LvwBakInfo");
-                    lvw.Items.Cast<ListViewItem>().First(p => p.Text == strName).Selected = select;
+                    lvw.Items.Cast<ListViewItem>().First(p => p.Text == strBak).Selected = select;
                     Ui.Find<Button>(f, "BtnOK").PerformClick();
-                }), Ui.Message(select ? DialogResult.No : DialogResult.Yes), Ui.Message());
-            Assert.Equal("恢复数据库失败,请与管理员联系", restore(false)[1]);
-            Assert.Equal("恢复数据库失败,请与管理员联系", restore(true)[1]);
+                    Ui.Find<Button>(f, "BtnCancel").PerformClick();
+                }) }.Concat(answers).ToArray());
+            Assert.Equal("恢复数据库失败,请与管理员联系", restore(strName, false, new[] { Ui.Message(DialogResult.Yes), Ui.Message() })[1]);
+            Assert.Equal("恢复数据库失败,请与管理员联系", restore(strName, true, new[] { Ui.Message(DialogResult.No), Ui.Message() })[1]);
+            //备份文件不存在时恢复失败,数据库回到在线
+            string strMissing = "m" + Guid.NewGuid().ToString("N") + ".bak";
+            Data.Sql("INSERT INTO KJABak.dbo.BakInfo (FileName, FilePath, BakTime) VALUES ('" + strMissing + "', '" + m_strBakPath + "', GetDate())");
+            List<string> messages = restore(strMissing, true, new[] { Ui.Message(DialogResult.Yes), Ui.Message(), Ui.Message() });
+            Assert.StartsWith("恢复备份失败:", messages[1]);
+            Assert.Equal("恢复数据库失败,请与管理员联系", messages[2]);
             SqlConnection.ClearAllPools();
             //备份之后插入的读数还在
             Assert.Equal(3, Data.Sql("SELECT COUNT(*) FROM " + strTable));

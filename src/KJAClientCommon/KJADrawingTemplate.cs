@@ -185,6 +185,8 @@ namespace IXVOTEC.TELVOZO.KJAClientCommon
             //坐标轴
             DC.DrawLine(Pens.Black, m_XOrgin, m_YOrgin, m_XOrgin + m_XLong, m_YOrgin);
             DC.DrawLine(Pens.Black, m_XOrgin, m_YOrgin, m_XOrgin, m_YOrgin - m_YLong);
+            pFont.Dispose();
+            pGridPen.Dispose();
         }
     }
 }

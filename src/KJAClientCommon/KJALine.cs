@@ -75,6 +75,7 @@ namespace IXVOTEC.TELVOZO.KJAClientCommon
                 DC.DrawLines(pPen, pPoints);
             }
             DC.ResetClip();
+            pPen.Dispose();
         }
     }
 

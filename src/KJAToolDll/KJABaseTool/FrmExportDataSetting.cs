@@ -133,8 +133,15 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 
         private bool FunCreatAcessDB(string strFileName)
         {
-            File.Copy(AppDomain.CurrentDomain.BaseDirectory + "KJADataMode.mdb", strFileName, true);
-            return true;
+            try
+            {
+                File.Copy(AppDomain.CurrentDomain.BaseDirectory + "KJADataMode.mdb", strFileName, true);
+                return true;
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
         }
 
         private string m_strFileName = "";

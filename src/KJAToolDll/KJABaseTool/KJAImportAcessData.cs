@@ -37,17 +37,23 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                     return false;
                 }
 
-                FrmAcessSensorList acessSensorList = new FrmAcessSensorList(m_strFilePath);//显示
-                if (acessSensorList.ShowDialog() == DialogResult.OK)
+                using (FrmAcessSensorList acessSensorList = new FrmAcessSensorList(m_strFilePath))//显示
                 {
-                    m_strSensorCode = acessSensorList.ProGetSensorCode;
-                    m_ImportToSensorCode = m_strSensorCode;
+                    if (acessSensorList.ShowDialog() == DialogResult.OK)
+                    {
+                        m_strSensorCode = acessSensorList.ProGetSensorCode;
+                        m_ImportToSensorCode = m_strSensorCode;
+                    }
+                    else
+                    {
+                        return false;
+                    }
                 }
-                else
+                strTableName = FunGetSensorTableNameInSQLServer(m_strSensorCode, m_strMineCode, m_strGroupCode);
+                if (strTableName == null)
                 {
                     return false;
                 }
-                strTableName = FunGetSensorTableNameInSQLServer(m_strSensorCode, m_strMineCode, m_strGroupCode);
                 if (strTableName == "")
                 {
                     MessageBox.Show("没有找到相关的传感器,数据不能导入.", "KJA提示",
@@ -80,9 +86,15 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return true;
             }
-            catch
+            catch (System.Exception fe)
             {
+                MessageBox.Show("KJA在导入Acess数据时发生错误:" + fe.Message, "错误:" + fe.Source,
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
+            }
+            finally
+            {
+                ofdPath.Dispose();
             }
         }
 
@@ -112,9 +124,11 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 }
                 return strSQLTableName;
             }
-            catch
+            catch (System.Exception fe)
             {
-                return "";
+                MessageBox.Show("KJA在查找传感器数据表时发生错误:" + fe.Message, "错误:" + fe.Source,
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
             }
         }
 
@@ -175,8 +189,8 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
         {
             SqlConnection connFormMain = new SqlConnection(MSRPKJAConnInfo.KJAConnString);
             SqlCommand cmdFormMain = connFormMain.CreateCommand();
-            string strSQLCmdTemp = "SELECT COUNT(*) AS A FROM " + strSQLTableName + " WHERE RecTime>'" 
-                + MinTime.ToString("yyyy-MM-dd HH:mm:ss") + "' AND RecTime<'" + MaxTime.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+            string strSQLCmdTemp = "SELECT COUNT(*) AS A FROM " + strSQLTableName + " WHERE RecTime>='" 
+                + MinTime.ToString("yyyy-MM-dd HH:mm:ss") + "' AND RecTime<='" + MaxTime.ToString("yyyy-MM-dd HH:mm:ss") + "'";
             int iCount = 0;
             try
             {
@@ -193,8 +207,10 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 }
                 return true;
             }
-            catch
+            catch (System.Exception fe)
             {
+                MessageBox.Show("KJA在检查已有数据时发生错误:" + fe.Message, "错误:" + fe.Source,
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
         }

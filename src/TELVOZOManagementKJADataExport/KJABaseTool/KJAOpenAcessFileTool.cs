@@ -200,29 +200,33 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             string pCurrentPath = System.AppDomain.CurrentDomain.BaseDirectory;
             m_MessageInfo = pMainFormMessage;
 
-            OpenFileDialog pOpenFileDialog = new OpenFileDialog();
-            pOpenFileDialog.InitialDirectory = pCurrentPath;
-            pOpenFileDialog.Filter = "Acess 文件(*.mdb)|*.mdb";
-
-            if (pOpenFileDialog.ShowDialog() == DialogResult.OK)
+            using (OpenFileDialog pOpenFileDialog = new OpenFileDialog())
             {
-                m_strAcessFilePath = pOpenFileDialog.FileName;
-                if (m_strAcessFilePath == "")
+                pOpenFileDialog.InitialDirectory = pCurrentPath;
+                pOpenFileDialog.Filter = "Acess 文件(*.mdb)|*.mdb";
+
+                if (pOpenFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    m_strAcessFilePath = pOpenFileDialog.FileName;
+                    if (m_strAcessFilePath == "")
+                    {
+                        return;
+                    }
+                }
+                else
                 {
                     return;
                 }
             }
-            else
-            {
-                return;
-            }
             m_strMineCode = strMineCode;
             m_strGroupCode = strGroupCode;
-            FrmAcessSensorList pSensorList = new FrmAcessSensorList(m_strAcessFilePath);
-            if (pSensorList.ShowDialog() == DialogResult.OK)
+            using (FrmAcessSensorList pSensorList = new FrmAcessSensorList(m_strAcessFilePath))
             {
-                m_strSensorAddress = pSensorList.ProGetSensorAddress;
-                m_strSensorCode = pSensorList.ProGetSensorCode;
+                if (pSensorList.ShowDialog() == DialogResult.OK)
+                {
+                    m_strSensorAddress = pSensorList.ProGetSensorAddress;
+                    m_strSensorCode = pSensorList.ProGetSensorCode;
+                }
             }
 
             if (m_strSensorCode != "")

@@ -234,6 +234,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             {
                 m_ExitUnsafe = true;
             }
+            pTimeSelect.Dispose();
         }
         private void FunAddPointToLineByTable(System.Data.DataTable SensorDataTable,ref IKJALine pLine)
         {
@@ -258,6 +259,10 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                     int m_SpecieSensorDataCount;
                     IKJALine pLineS = new KJALine(m_TemplateInfo, m_strSensorCode);
                     DataTable m_SensorDataTable = FunGetSensorDataVlue(m_strSensorCode, m_strMineCode, m_strGroupCode, m_MaxTime, m_MinTime);
+                    if (m_SensorDataTable == null)
+                    {
+                        return null;//数据库错误已经提示
+                    }
                     m_SearchTable = m_SensorDataTable;
                     m_SpecieSensorDataCount = KJAClientCommonFunDefine.FunCaculateTimeInterveInSpacing(m_MinTime, m_MaxTime);
                     m_TemplateInfo.ProXValueUnit = (float)(m_TemplateInfo.ProXUnit * m_SpecieSensorDataCount / m_TemplateInfo.ProXCoordinateLong);

@@ -70,7 +70,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 
 		private void BtnOK_Click(object sender, System.EventArgs e)
 		{
-			m_strFileName=TxtFileName.Text;
+			m_strFileName=TxtFileName.Text.Trim();
 			string pPath=m_strFilePath+m_strFileName;
 			if(FunBakupDB(pPath))
 			{
@@ -144,9 +144,10 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 				}
 				return false;
 			}
-			catch
+			catch(Exception ex)
 			{
-				return true;
+				MessageBox.Show("检查备份错误:"+ex.Message,"KJA提示:"+ex.Source,MessageBoxButtons.OK,MessageBoxIcon.Hand);
+				return false;
 			}
 		}
 

@@ -80,14 +80,15 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 			//绘制第一行
 			float x=(pImg.Width-pSize.Width)/2;
 			float y=10;
-			DC.DrawString(strDrawText,pFont,new SolidBrush(Color.Black),new PointF(x,y));
+			DC.DrawString(strDrawText,pFont,Brushes.Black,new PointF(x,y));
 			//绘制第二行
-			strDrawText="开始时间:"+m_pTemplateInfo.ProGetDispMinTime.ToString("yyyy年MM月dd日 hh:mm:ss")+
-				" 结束时间:"+m_pTemplateInfo.ProGetDispMaxTime.ToString("yyyy年MM月dd日 hh:mm:ss");
+			strDrawText="开始时间:"+m_pTemplateInfo.ProGetDispMinTime.ToString("yyyy年MM月dd日 HH:mm:ss")+
+				" 结束时间:"+m_pTemplateInfo.ProGetDispMaxTime.ToString("yyyy年MM月dd日 HH:mm:ss");
 		    pSize=DC.MeasureString(strDrawText,pFont);
 			x=(pImg.Width-pSize.Width)/2;
 			y+=pSize.Height;
-			DC.DrawString(strDrawText,pFont,new SolidBrush(Color.Black),new PointF(x,y));
+			DC.DrawString(strDrawText,pFont,Brushes.Black,new PointF(x,y));
+			pFont.Dispose();
 		}
 		/// <summary>
 		/// 获取传感器详细信息
@@ -104,15 +105,18 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 					KJAZipClassName.GetFullTableName(EnumTableName.sensortype)+
 					" AS B "+
 					" WHERE A.SensorType=B.SensorType and A.SensorCode=@SensorCode";
-				myConn.Open();
-				SqlCommand cmd=new SqlCommand(m_strSQLSelect,myConn);
-				cmd.Parameters.Add("@SensorCode",SqlDbType.VarChar).Value=m_strSensorCode??"";
-				SqlDataReader myReader=cmd.ExecuteReader();
-				while(myReader.Read())
+				using(myConn)
 				{
-					strInfo=myReader["Address"].ToString();
+					myConn.Open();
+					SqlCommand cmd=new SqlCommand(m_strSQLSelect,myConn);
+					cmd.Parameters.Add("@SensorCode",SqlDbType.VarChar).Value=m_strSensorCode??"";
+					SqlDataReader myReader=cmd.ExecuteReader();
+					while(myReader.Read())
+					{
+						strInfo=myReader["Address"].ToString();
+					}
+					myConn.Close();
 				}
-				myConn.Close();
 				return strInfo;
 			}
 			catch
@@ -167,13 +171,18 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 				}
 				pPicNew.Image.Save(strFileName,format);
 				System.Windows.Forms.MessageBox.Show("图片已经保存成功");
-				gpx.Dispose();
 			}
 			catch
 			{
-				gpx.Dispose();
 				System.Windows.Forms.MessageBox.Show("输出错误");
 					
+			}
+			finally
+			{
+				gpx.Dispose();
+				pPicNew.Image.Dispose();
+				pPicNew.Dispose();
+				SaveDialog.Dispose();
 			}
 		}
 
@@ -190,6 +199,8 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 			Graphics gp=Graphics.FromImage(image);
 			gp.Clear(Color.White);
 			pPictureOld.Image=(Bitmap)image.Clone();
+			gp.Dispose();
+			image.Dispose();
 			return pPictureOld;
 		}
 		/// <summary>

@@ -36,14 +36,16 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 		}
 		public bool FunRestoreDB()
 		{
-			FrmReStoreDB pFrmReStore=new FrmReStoreDB(m_strMineCode,m_strGroupCode);
-			if(pFrmReStore.ShowDialog()==DialogResult.OK)
+			using(FrmReStoreDB pFrmReStore=new FrmReStoreDB(m_strMineCode,m_strGroupCode))
 			{
-				return true;
-			}
-			else
-			{
-				return false;
+				if(pFrmReStore.ShowDialog()==DialogResult.OK)
+				{
+					return true;
+				}
+				else
+				{
+					return false;
+				}
 			}
 
 		}

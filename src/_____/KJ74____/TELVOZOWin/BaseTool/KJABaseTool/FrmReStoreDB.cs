@@ -105,9 +105,9 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 
         bool FunDBConnectState()
         {
+            System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(m_strKJARestoreConnectInfo);  //建立连接
             try
             {
-                System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(m_strKJARestoreConnectInfo);  //建立连接
                 System.Data.SqlClient.SqlCommand sqlCmd = con.CreateCommand();  //创建sql命令
                 System.Data.SqlClient.SqlDataReader sqldr;
                 string strSQL = "";
@@ -144,20 +144,27 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 sqlCmd.CommandText = strSQL;
                 sqlCmd.Parameters.Add("@DBName", System.Data.SqlDbType.NVarChar).Value = MSRPKJAConnInfo.SetKJADBName;
                 sqlCmd.ExecuteNonQuery();
-                sqlCmd.Parameters.Clear();
+                try
+                {
+                    sqlCmd.Parameters.Clear();
 
-                DataRow pRow = (DataRow)pItem.Tag;
-                strDiskPath = pRow["FilePath"].ToString() + pRow["FileName"].ToString();
-                sqlCmd.Parameters.Add("@DiskPath", System.Data.SqlDbType.VarChar).Value = strDiskPath;
-                sqlCmd.CommandType = System.Data.CommandType.StoredProcedure;
-                sqlCmd.CommandText = "KJARestore_pubs";
-                sqlCmd.ExecuteNonQuery();
-                sqlCmd.CommandType = System.Data.CommandType.Text;
-                sqlCmd.Parameters.Clear();
-                strSQL = "EXEC sp_dboption @DBName, 'offline', 'FALSE' ";
-                sqlCmd.CommandText = strSQL;
-                sqlCmd.Parameters.Add("@DBName", System.Data.SqlDbType.NVarChar).Value = strDBName;
-                sqlCmd.ExecuteNonQuery();
+                    DataRow pRow = (DataRow)pItem.Tag;
+                    strDiskPath = pRow["FilePath"].ToString() + pRow["FileName"].ToString();
+                    sqlCmd.Parameters.Add("@DiskPath", System.Data.SqlDbType.VarChar).Value = strDiskPath;
+                    sqlCmd.CommandType = System.Data.CommandType.StoredProcedure;
+                    sqlCmd.CommandText = "KJARestore_pubs";
+                    sqlCmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    //恢复失败时数据库也要重新联机
+                    sqlCmd.CommandType = System.Data.CommandType.Text;
+                    sqlCmd.Parameters.Clear();
+                    strSQL = "EXEC sp_dboption @DBName, 'offline', 'FALSE' ";
+                    sqlCmd.CommandText = strSQL;
+                    sqlCmd.Parameters.Add("@DBName", System.Data.SqlDbType.NVarChar).Value = strDBName;
+                    sqlCmd.ExecuteNonQuery();
+                }
                 con.Close();
                 return true;
             }
@@ -166,6 +173,10 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 MessageBox.Show("恢复备份失败:" + ex.Message, "KJA提示" + ex.Source, System.Windows.Forms.MessageBoxButtons.OK,
                 System.Windows.Forms.MessageBoxIcon.Information);
                 return false;
+            }
+            finally
+            {
+                con.Close();
             }
         }
 
@@ -178,6 +189,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             else
             {
                 MessageBox.Show("恢复数据库失败,请与管理员联系", "KJA提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+                this.DialogResult = DialogResult.None;
             }
         }
 

@@ -51,6 +51,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
         {
             FrmDBBackupInfo frmDBBackInfo = new FrmDBBackupInfo(m_strMineCode,m_strGroupCode);
             frmDBBackInfo.ShowDialog();
+            frmDBBackInfo.Dispose();
             return false;
         }
 

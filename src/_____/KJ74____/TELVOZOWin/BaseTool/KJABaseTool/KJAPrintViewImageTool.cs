@@ -85,6 +85,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             }//调整图片打印的尺寸，以能适合纸张的大小
             Rectangle rect = new Rectangle(m_PrintDoc.DefaultPageSettings.Margins.Top, m_PrintDoc.DefaultPageSettings.Margins.Left, (int)img_width_new, (int)img_height_new);//定义打印的矩形区域
             e.Graphics.DrawImage(img, rect);
+            img.Dispose();
         }
         #endregion
 

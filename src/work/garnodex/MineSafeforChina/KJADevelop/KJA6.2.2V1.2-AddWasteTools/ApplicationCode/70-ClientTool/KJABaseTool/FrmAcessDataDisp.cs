@@ -32,7 +32,10 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             m_SensorCodeCol.Add(SensorCodeAndPath);
             m_DrawingTemplate = new KJADrawingTemplate(strMineCode, strGroupCode);
             m_FrmToolControl = new KJAChildFormToolControl(PicDisplay, m_SensorCodeCol, m_DrawingTemplate, this);
-            FunGetAcessDataInfo(strSensorCode);
+            if (FunGetAcessDataInfo(strSensorCode) == false)
+            {
+                return;//读取失败已经提示
+            }
 
             int iTimeInterve = KJAClientCommonFunDefine.FunCaculateTimeInterveInSpacing(m_MineTime, m_MaxTime);
             m_DrawingTemplate.ProXValueUnit = (m_DrawingTemplate.ProXUnit * iTimeInterve) / (float)m_DrawingTemplate.ProXCoordinateLong;
@@ -257,6 +260,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
         private void FrmAcessDataDisp_FormClosed(object sender, FormClosedEventArgs e)
         {
             this.ReMoveMe();
+            m_MessageInfo.m_KJAMainFormToolSendEvent -= new KJAMainFormSendToolMessageHandler(FunGetToolMessage);
         }
     }
 }

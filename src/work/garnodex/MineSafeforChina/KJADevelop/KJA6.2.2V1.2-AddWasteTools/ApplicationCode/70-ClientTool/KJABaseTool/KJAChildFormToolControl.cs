@@ -167,6 +167,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 m_TemplateInfo.FunClearSession();//清除数据Session
 
                 //画板更换
+                Image OldImgDp = m_PicDisplay.Image;
                 m_PicDisplay.Image = null; ;
 
                 Image imgDp = new Bitmap(m_PicDisplay.Width, m_PicDisplay.Height);//初始化PICTUREMAIN
@@ -180,6 +181,11 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 m_LineInfoCol.Add(m_SensorCodeCol[0].ToString(), SearchResultLine);    //存储位置
 
                 m_PicDisplay.Image = imgDp;
+                g.Dispose();
+                if (OldImgDp != null)
+                {
+                    OldImgDp.Dispose();
+                }
 
                 searchTool = null;
              
@@ -214,7 +220,8 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                     pLine.FunDrawLine(g);
                 }
             }
-            
+            g.Dispose();
+            imgDp.Dispose();
         }
 
         /// <summary>
@@ -245,7 +252,8 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 }
             }
             m_PicDisplay.Image = OldImgDp;
-
+            g.Dispose();
+            imgDp.Dispose();
 
 
         }
@@ -262,6 +270,11 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             
             m_TemplateInfo.FunDrawCoordinateToDC(g, OrginTime);
             m_PicDisplay.Image = ImgDp;
+            g.Dispose();
+            if (OldImgDp != null)
+            {
+                OldImgDp.Dispose();
+            }
             OldImgDp = ImgDp;
             m_PicDisplay.Image = OldImgDp;
         }

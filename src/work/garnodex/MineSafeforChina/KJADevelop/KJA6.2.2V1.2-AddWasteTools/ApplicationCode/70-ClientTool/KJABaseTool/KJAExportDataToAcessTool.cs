@@ -198,6 +198,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             }
             catch (Exception ex)
             {
+                AcessConnect.Close();
                 MessageBox.Show("传感器数据输出失败:" + ex.Message, "KJA提示:" + ex.Source, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return false;
             }
