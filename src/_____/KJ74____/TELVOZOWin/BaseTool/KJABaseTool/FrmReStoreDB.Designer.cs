@@ -52,7 +52,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             // 
             // BtnOK
             // 
-            this.BtnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.BtnOK.DialogResult = System.Windows.Forms.DialogResult.None;
             this.BtnOK.Location = new System.Drawing.Point(223, 300);
             this.BtnOK.Name = "BtnOK";
             this.BtnOK.Size = new System.Drawing.Size(84, 29);

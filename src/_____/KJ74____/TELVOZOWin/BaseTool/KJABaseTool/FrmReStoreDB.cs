@@ -185,11 +185,11 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             if (FunRestore())
             {
                 MessageBox.Show("恢复数据库成功,请重新登陆.", "KJA提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+                this.DialogResult = DialogResult.OK;//失败时留在窗体中,可以重新选择
             }
             else
             {
                 MessageBox.Show("恢复数据库失败,请与管理员联系", "KJA提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
-                this.DialogResult = DialogResult.None;
             }
         }
 
