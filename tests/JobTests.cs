@@ -18,7 +18,7 @@ using Xunit;
 namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
 {
     /// <summary>
-    /// Jobs 1-2: export to and import from Access files.
+    /// Export to and import from Access files.
     /// </summary>
     public class AcessDataTests
     {
@@ -116,7 +116,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
     }
 
     /// <summary>
-    /// Jobs 3-4 and 7-9: the plot of an Access file in the example's MDI main window, searched, printed and saved.
+    /// The plot of an Access file in the example's MDI main window, searched, printed and saved.
     /// </summary>
     public class PlotTests
     {
@@ -328,7 +328,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool.Tests
     }
 
     /// <summary>
-    /// Jobs 5-6: database backup and restore.
+    /// Database backup and restore.
     /// </summary>
     public class DBBackupTests
     {
