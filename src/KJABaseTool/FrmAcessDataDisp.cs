@@ -37,12 +37,12 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 return;//读取失败已经提示
             }
 
-            int iTimeInterve = KJAClientCommonFunDefine.FunCaculateTimeInterveInSpacing(m_MineTime, m_MaxTime);
-            m_DrawingTemplate.ProXValueUnit = (m_DrawingTemplate.ProXUnit * iTimeInterve) / (float)m_DrawingTemplate.ProXCoordinateLong;
-            m_DrawingTemplate.ProSearchMinTime = m_MineTime;
+            int iTimeInterve = KJAClientCommonFunDefine.FunCaculateTimeInterveInSpacing(m_MinTime, m_MaxTime);
+            m_DrawingTemplate.ProXValueUnit = m_DrawingTemplate.ProXUnit * iTimeInterve / m_DrawingTemplate.ProXCoordinateLong;
+            m_DrawingTemplate.ProSearchMinTime = m_MinTime;
             m_DrawingTemplate.ProSearchMaxTime = m_MaxTime;
-            m_FrmToolControl.FunDrawCoordinate(m_MineTime);
-            m_FrmToolControl.FunDrawLine(m_SensorDataTable, m_MineTime, m_MaxTime);
+            m_FrmToolControl.FunDrawCoordinate(m_MinTime);
+            m_FrmToolControl.FunDrawLine(m_SensorDataTable, m_MinTime, m_MaxTime);
 
 
             m_MessageInfo.m_KJAMainFormToolSendEvent += new KJAMainFormSendToolMessageHandler(FunGetToolMessage);
@@ -75,7 +75,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                     while (myReader.Read())
                     {
                         m_MaxTime = Convert.ToDateTime(myReader["A"].ToString());
-                        m_MineTime = Convert.ToDateTime(myReader["B"].ToString());
+                        m_MinTime = Convert.ToDateTime(myReader["B"].ToString());
                     }
 
                     AcessConnect.Close();
@@ -250,7 +250,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
         #endregion
 
         private DateTime m_MaxTime;
-        private DateTime m_MineTime;
+        private DateTime m_MinTime;
         DataTable m_SensorDataTable;
         private void FrmAcessDataDisp_Load(object sender, EventArgs e)
         {

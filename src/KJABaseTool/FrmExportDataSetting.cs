@@ -21,10 +21,10 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 
         private bool FunInitCtrl()
         {
-            DataTable dtbSensorDataitions;
+            DataTable dtbSensorDefine;
             bool IsSucess;
-            dtbSensorDataitions = KJAClientCommonFunDefine.FunGetSensorDefineTable(EnumSensorType.AirWindCross, m_strMineCode, m_strGroupCode);
-            IsSucess = FunInitTvw(dtbSensorDataitions);
+            dtbSensorDefine = KJAClientCommonFunDefine.FunGetSensorDefineTable(EnumSensorType.AirWindCross, m_strMineCode, m_strGroupCode);
+            IsSucess = FunInitTvw(dtbSensorDefine);
             if (IsSucess == false)
             {
                 return false;

@@ -99,7 +99,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 			try
 			{
 				SqlConnection myConn=new SqlConnection(MSRPKJAConnInfo.KJAConnString);
-				string m_strSQLSelect="SELECT SensorTypeChName,Address FROM "
+				string strSQLSelect="SELECT SensorTypeChName,Address FROM "
 					+KJAZipClassName.GetFullTableName(EnumTableName.sensorinfo_dat,m_strMineCode,m_strGroupCode)+
 					" AS A,"+
 					KJAZipClassName.GetFullTableName(EnumTableName.sensortype)+
@@ -108,7 +108,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 				using(myConn)
 				{
 					myConn.Open();
-					SqlCommand cmd=new SqlCommand(m_strSQLSelect,myConn);
+					SqlCommand cmd=new SqlCommand(strSQLSelect,myConn);
 					cmd.Parameters.Add("@SensorCode",SqlDbType.VarChar).Value=m_strSensorCode??"";
 					SqlDataReader myReader=cmd.ExecuteReader();
 					while(myReader.Read())
@@ -191,17 +191,17 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 		/// </summary>
 		private System.Windows.Forms.PictureBox FunInitNewPic()
 		{
-			System.Windows.Forms.PictureBox pPictureOld=new PictureBox();
-			pPictureOld.Width=m_pPictureBox.Width;
-			pPictureOld.Height=m_pPictureBox.Height;
-			pPictureOld.Controls.Clear();
-			Image image=new Bitmap(pPictureOld.Width,pPictureOld.Height);
+			System.Windows.Forms.PictureBox pPictureNew=new PictureBox();
+			pPictureNew.Width=m_pPictureBox.Width;
+			pPictureNew.Height=m_pPictureBox.Height;
+			pPictureNew.Controls.Clear();
+			Image image=new Bitmap(pPictureNew.Width,pPictureNew.Height);
 			Graphics gp=Graphics.FromImage(image);
 			gp.Clear(Color.White);
-			pPictureOld.Image=(Bitmap)image.Clone();
+			pPictureNew.Image=(Bitmap)image.Clone();
 			gp.Dispose();
 			image.Dispose();
-			return pPictureOld;
+			return pPictureNew;
 		}
 		/// <summary>
 		/// 前一工具停止

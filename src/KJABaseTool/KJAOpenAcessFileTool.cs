@@ -231,11 +231,11 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 
             if (m_strSensorCode != "")
             {
-                IKJAChildFormInfo pTemplateInfo = new FrmAcessDataDisp(m_MessageInfo, m_strAcessFilePath,
+                IKJAChildFormInfo pChildForm = new FrmAcessDataDisp(m_MessageInfo, m_strAcessFilePath,
                     m_strSensorCode, m_strMineCode, m_strGroupCode);
 
-                pTemplateInfo.FunCreatForm(ParentForm);
-                m_MessageInfo.FunAddForm(pTemplateInfo);
+                pChildForm.FunCreatForm(ParentForm);
+                m_MessageInfo.FunAddForm(pChildForm);
 
             }
         }

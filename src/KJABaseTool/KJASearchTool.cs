@@ -256,16 +256,16 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
         {
             try
             {
-                    int m_SpecieSensorDataCount;
+                    int iTimeInterve;
                     IKJALine pLineS = new KJALine(m_TemplateInfo, m_strSensorCode);
-                    DataTable m_SensorDataTable = FunGetSensorDataVlue(m_strSensorCode, m_strMineCode, m_strGroupCode, m_MaxTime, m_MinTime);
-                    if (m_SensorDataTable == null)
+                    DataTable dtbSensorData = FunGetSensorDataVlue(m_strSensorCode, m_strMineCode, m_strGroupCode, m_MaxTime, m_MinTime);
+                    if (dtbSensorData == null)
                     {
                         return null;//数据库错误已经提示
                     }
-                    m_SearchTable = m_SensorDataTable;
-                    m_SpecieSensorDataCount = KJAClientCommonFunDefine.FunCaculateTimeInterveInSpacing(m_MinTime, m_MaxTime);
-                    m_TemplateInfo.ProXValueUnit = (float)(m_TemplateInfo.ProXUnit * m_SpecieSensorDataCount / m_TemplateInfo.ProXCoordinateLong);
+                    m_SearchTable = dtbSensorData;
+                    iTimeInterve = KJAClientCommonFunDefine.FunCaculateTimeInterveInSpacing(m_MinTime, m_MaxTime);
+                    m_TemplateInfo.ProXValueUnit = m_TemplateInfo.ProXUnit * iTimeInterve / m_TemplateInfo.ProXCoordinateLong;
                     FunAddPointToLineByTable(m_SearchTable, ref pLineS);
                     return pLineS;
                 
@@ -283,7 +283,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 
             SqlDataAdapter sqlDa;
             DataSet ds = new DataSet();
-            DataTable m_TableRecent;
+            DataTable dtbRecent;
             string strSql;
             strSql = "SELECT * FROM " + KJAZipClassName.GetFullTableName(EnumTableName.enumRealTimeLastDataOfSensor, strMineCode, strGroupCode, strSensorCode)
                 + " WHERE RecTime>@MinTime AND RecTime<@MaxTime ORDER BY RecTime";
@@ -298,10 +298,10 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                     sqlDa.SelectCommand.Parameters.AddWithValue("@MinTime", MinTime);
                     sqlDa.SelectCommand.Parameters.AddWithValue("@MaxTime", MaxTime);
                     sqlDa.Fill(ds, "RecentData");
-                    m_TableRecent = ds.Tables["RecentData"];
+                    dtbRecent = ds.Tables["RecentData"];
                     pConnection.Close();
                 }
-                return m_TableRecent;
+                return dtbRecent;
             }
             catch (Exception ex)
             {
