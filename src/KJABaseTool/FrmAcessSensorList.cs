@@ -83,11 +83,10 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 return;
             }
             m_strSensorAddress = CmbSensorSelect.Text;
-            DataRow[] pRow = m_SensorDefineTable.Select("Adress='" + m_strSensorAddress.Replace("'", "''") + "'");
-            if (pRow.Length > 0)
+            DataRow[] pRows = m_SensorDefineTable.Select("Adress='" + m_strSensorAddress.Replace("'", "''") + "'");
+            if (pRows.Length > 0)
             {
-                DataRow pRow1 = pRow[0];
-                m_strSensorCode = pRow1["SensorCode"].ToString();
+                m_strSensorCode = pRows[0]["SensorCode"].ToString();
             }
            
         }      

@@ -90,7 +90,6 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 		{
 			SqlConnection Conn=new SqlConnection(m_strKJABakConnectString);
 			SqlCommand myCommand=Conn.CreateCommand();
-			int tmpDelay=myCommand.Connection.ConnectionTimeout;			//超时	
 			try
 			{
 				

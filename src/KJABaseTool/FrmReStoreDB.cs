@@ -94,8 +94,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             }
             try
             {
-                bool blnResult = FunDBConnectState();
-                return blnResult;
+                return FunRestoreSelectedBak();
             }
             catch
             {
@@ -103,7 +102,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             }
         }
 
-        bool FunDBConnectState()
+        bool FunRestoreSelectedBak()
         {
             System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(m_strKJARestoreConnectInfo);  //建立连接
             try
@@ -118,7 +117,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                     return false;
                 }
                 ListViewItem pItem = this.LvwBakInfo.SelectedItems[0];
-                string strEachSpid, strDiskPath;
+                string strDiskPath;
                 strSQL = "sp_who";
                 sqlCmd.CommandTimeout = 900;
                 sqlCmd.CommandText = strSQL;
@@ -133,9 +132,8 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 }
                 sqldr.Close();
 
-                foreach (string tempstr in pArraySpid)
+                foreach (string strEachSpid in pArraySpid)
                 {
-                    strEachSpid = (string)tempstr;
                     strSQL = "KILL " + strEachSpid;
                     sqlCmd.CommandText = strSQL;
                     sqlCmd.ExecuteNonQuery();

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Drawing;
 using System.Data;
-using IXVOTEC.TELVOZO.KJABaseTool;
 
 namespace IXVOTEC.TELVOZO.KJABaseTool
 {
@@ -168,7 +167,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 
                 //画板更换
                 Image OldImgDp = m_PicDisplay.Image;
-                m_PicDisplay.Image = null; ;
+                m_PicDisplay.Image = null;
 
                 Image imgDp = new Bitmap(m_PicDisplay.Width, m_PicDisplay.Height);//初始化PICTUREMAIN
                 Graphics g = Graphics.FromImage(imgDp);
@@ -199,7 +198,6 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
         /// <param name="MaxTime"></param>
         public void FunDrawLine(DateTime MinTime,DateTime MaxTime)
         {
-            Image imgDp = new Bitmap(m_PicDisplay.Width,m_PicDisplay.Height);
             Image OldImgDp = m_PicDisplay.Image;
             Graphics g = Graphics.FromImage(OldImgDp);
             IKJASearchTool searchTool;
@@ -221,7 +219,6 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 }
             }
             g.Dispose();
-            imgDp.Dispose();
         }
 
         /// <summary>
@@ -234,7 +231,6 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
         {
 
 
-            Image imgDp = new Bitmap(m_PicDisplay.Width, m_PicDisplay.Height);
             Image OldImgDp = m_PicDisplay.Image;
             Graphics g = Graphics.FromImage(OldImgDp);
             m_TemplateInfo.ProSearchMaxTime = MaxTime;
@@ -253,7 +249,6 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             }
             m_PicDisplay.Image = OldImgDp;
             g.Dispose();
-            imgDp.Dispose();
 
 
         }
@@ -275,8 +270,6 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             {
                 OldImgDp.Dispose();
             }
-            OldImgDp = ImgDp;
-            m_PicDisplay.Image = OldImgDp;
         }
     }
 }

@@ -106,9 +106,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
            //---------------------------First 读取传感器数据
 
            SqlConnection myConnect = new SqlConnection(MSRPKJAConnInfo.KJAConnString);
-           SqlDataAdapter MysqlDataAdapter;
-           OleDbConnection AcessConnect = new OleDbConnection(KJAClientCommonFunDefine.FunGetAcessConnectInfoByFiePath(FilePath));
-           OleDbCommand AcessCommand = AcessConnect.CreateCommand();
+           SqlDataAdapter mySqlDataAdapter;
            DataSet myDataSet = new DataSet();
            DataTable mySensorDefineTable;
 
@@ -121,8 +119,8 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                {
                    string strSensorCode = SensorCodeCol[i].ToString();
                    string strSQl = "SELECT * FROM " + KJAZipClassName.GetFullTableName(EnumTableName.KJA_SENSORVALUE, m_strMineCode, m_strGroupCode, strSensorCode) + " WHERE RecTime>'" + m_MinTime.ToString("yyyy-MM-dd HH:mm:ss") + "' AND RecTime<'" + m_MaxTime.ToString("yyyy-MM-dd HH:mm:ss") + "' ORDER BY RecTime";
-                   MysqlDataAdapter = new SqlDataAdapter(strSQl, myConnect);
-                   MysqlDataAdapter.Fill(myDataSet, strSensorCode);
+                   mySqlDataAdapter = new SqlDataAdapter(strSQl, myConnect);
+                   mySqlDataAdapter.Fill(myDataSet, strSensorCode);
                }
                myConnect.Close();
            }
@@ -168,7 +166,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 AcessConnect.Open();
                 for (int i = 0; i < SensorCodeCol.Count; i++)
                 {
-                    strSensorCode = (SensorCodeCol[i]).ToString();
+                    strSensorCode = SensorCodeCol[i].ToString();
                     drs = SensorDefineTable.Select("SensorCode='" + strSensorCode.Replace("'", "''") + "'");
                     if (drs.Length > 0)
                     {
@@ -222,7 +220,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                     AcessConnect.Open();
                     for (int i = 0; i < SensorCodeCol.Count; i++)
                     {
-                        string strSensorCode = (SensorCodeCol[i]).ToString();
+                        string strSensorCode = SensorCodeCol[i].ToString();
                         DataTable dt = DS.Tables[strSensorCode];
 
                         for (int j = 0; j < dt.Rows.Count; j++)

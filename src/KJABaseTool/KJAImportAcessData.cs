@@ -109,7 +109,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 string sql = "SELECT * FROM " + KJAZipClassName.GetFullTableName(EnumTableName.RecentAverageSensorData, strMineCode, strGroupCode)
                     + " WHERE SensorCode=@SensorCode";
 
-                using (SqlConnection connCurrTable = connFormMain)
+                using (connFormMain)
                 {
                     cmdFormMain.CommandText = sql;
                     cmdFormMain.Parameters.AddWithValue("@SensorCode", (object)strSensorCode ?? DBNull.Value);
@@ -134,8 +134,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
 
         private bool FunImportData(DataTable AcessTable, string strTableName, string strSensorCode, DateTime MaxTime, DateTime MinTime)
         {
-            bool IsNeedAdd = FunIsNeedAddAcessDate(strTableName, MaxTime, MinTime);
-            if (IsNeedAdd == false)
+            if (FunIsNeedAddAcessDate(strTableName, MaxTime, MinTime) == false)
             {
                 return false;
             }
@@ -164,7 +163,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
                 cmdFormMain.Parameters.AddWithValue("@SensorCode", (object)strSensorCode ?? DBNull.Value);
                 SqlParameter prmDataValue = cmdFormMain.Parameters.Add("@DataValue", SqlDbType.Float);
                 SqlParameter prmRecTime = cmdFormMain.Parameters.Add("@RecTime", SqlDbType.NVarChar, 64);
-                using (SqlConnection connCurrTable = connFormMain)
+                using (connFormMain)
                 {                   
                     connFormMain.Open();
                     for (int i = 0; i < recTimeCol.Count; i++)
@@ -194,7 +193,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             int iCount = 0;
             try
             {
-                using (SqlConnection connCurrTable = connFormMain)
+                using (connFormMain)
                 {
                     cmdFormMain.CommandText = strSQLCmdTemp;
                     connFormMain.Open();
@@ -227,7 +226,7 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             MinTime = MaxTime;
             try
             {
-                using (OleDbConnection oleDBConn = connOleDB)
+                using (connOleDB)
                 {
                     cmdOleDB.CommandText = strSql;
                     cmdOleDB.Parameters.AddWithValue("@SensorCode", (object)strSensorCode ?? DBNull.Value);
@@ -255,13 +254,13 @@ namespace IXVOTEC.TELVOZO.KJABaseTool
             string strConnct = KJAClientCommonFunDefine.FunGetAcessConnectInfoByFiePath(strFilePath);
             OleDbConnection connOleDB = new OleDbConnection(strConnct);
 
-            string strPro = "SELECT * FROM SensorValue WHERE SensorCode=?";
+            string strSql = "SELECT * FROM SensorValue WHERE SensorCode=?";
 
             try
             {
-                using (OleDbConnection oleDBConn = connOleDB)
+                using (connOleDB)
                 {
-                    OleDbDataAdapter adpt = new OleDbDataAdapter(strPro, connOleDB);
+                    OleDbDataAdapter adpt = new OleDbDataAdapter(strSql, connOleDB);
                     adpt.SelectCommand.Parameters.AddWithValue("@SensorCode", (object)strSensorCode ?? DBNull.Value);
                     DataSet dts = new DataSet();
                     connOleDB.Open();
